@@ -1,0 +1,10 @@
+namespace CefProject49.Common
+{
+    public class WebApi
+    {
+        public void GetNewsVersion()
+        {
+            
+        }
+    }
+}
