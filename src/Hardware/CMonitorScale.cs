@@ -1,5 +1,6 @@
 using CefProject49.Common;
 using CefProject49.Entity;
+using CefSharp;
 using CefSharp.WinForms;
 using System;
 using System.Collections.Generic;
