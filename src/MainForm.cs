@@ -44,6 +44,7 @@ namespace CefProject49
                 this.Width = 1440;
                 this.Height = 900;
             }
+            if (browser == null) { return; }
             browser.MenuHandler = new CefContextMenuHandler();
             DownloadHandler downloadHandler = new DownloadHandler();
             downloadHandler.OnDownloadUpdatedFired += DownloadHandler_OnDownloadUpdatedFired;

@@ -55,18 +55,18 @@ namespace CefProject49.Hardware
         public string init(String _spPortName, String _spBaudRate)
         {
             if (serialPort.IsOpen) { serialPort.Close();}
-            serialPort.PortName = _spPortName;
-            serialPort.BaudRate = Convert.ToInt32(_spBaudRate);
-            serialPort.Parity = Parity.None;
-            serialPort.StopBits = StopBits.One;
-            serialPort.DataBits = 8;
-
-            serialPort.DataReceived += Sp_DataReceived;
-            serialPort.ReceivedBytesThreshold = 1;
-            serialPort.Handshake = Handshake.None;
             WebResult<Object> r = new WebResult<Object>();
             try
             {
+                serialPort.PortName = _spPortName;
+                serialPort.BaudRate = Convert.ToInt32(_spBaudRate);
+                serialPort.Parity = Parity.None;
+                serialPort.StopBits = StopBits.One;
+                serialPort.DataBits = 8;
+
+                serialPort.DataReceived += Sp_DataReceived;
+                serialPort.ReceivedBytesThreshold = 1;
+                serialPort.Handshake = Handshake.None;
                 serialPort.Open();
                 r.success = true;
             }
@@ -231,33 +231,34 @@ namespace CefProject49.Hardware
             swPluPathName.Flush();
             swPluPathName.Close(); fsPluPathName.Close();
 
-            FileStream fsDataword = new FileStream(BasePath + "data_plu_tma07.txt", FileMode.Create);
-            StreamWriter dataWord = new StreamWriter(fsDataword, System.Text.Encoding.GetEncoding("GB2312"));
-
-            for (var i = 0; i < codeList.Count; i++)
+            using (FileStream fsDataword = new FileStream(BasePath + "data_plu_tma07.txt", FileMode.Create))
+            using (StreamWriter dataWord = new StreamWriter(fsDataword, System.Text.Encoding.GetEncoding("GB2312")))
             {
-                String pluStr = "1P"; //开头符号+P标记
-                String code = pluList[i].ToString().PadLeft(4, '0') + "A";   //四位商品编码加A标记
-                String plu_barcode = codeList[i].ToString().PadLeft(7, '0');//商品条码 7
-                String plu_price = priceList[i].ToString().PadLeft(6, '0');   //商品价格占位   为防止科学计数   加6位数
-                String defaultFixedPrice = "0";//设置默认固定价格
-                String plu2Bar = "00000000000000000000000000";// 静止互转多码通道1-8
-                String plu2BarThree = "00000";// 静止互转多码通道9-11 03-05
-                String plu2BarFout = "00";//  静止转多码多通道14-15 06 -07
-                String plu2BarSix = "00000000000000000000000000";//多码通道 16-20  08-12
-                String plu_name = "##" + nameList[i] + "##" + nameList[i] + "##" + nameList[i];   //信息文本
-                if (nameList[i].ToString().Length > 12)
+                for (var i = 0; i < codeList.Count; i++)
                 {
-                    dataWord.Close(); fsDataword.Close();
-                    return 410;
+                    String pluStr = "1P"; //开头符号+P标记
+                    String code = pluList[i].ToString().PadLeft(4, '0') + "A";   //四位商品编码加A标记
+                    String plu_barcode = codeList[i].ToString().PadLeft(7, '0');//商品条码 7
+                    String plu_price = priceList[i].ToString().PadLeft(6, '0');   //商品价格占位   为防止科学计数   加6位数
+                    String defaultFixedPrice = "0";//设置默认固定价格
+                    String plu2Bar = "00000000000000000000000000";// 静止互转多码通道1-8
+                    String plu2BarThree = "00000";// 静止互转多码通道9-11 03-05
+                    String plu2BarFout = "00";//  静止转多码多通道14-15 06 -07
+                    String plu2BarSix = "00000000000000000000000000";//多码通道 16-20  08-12
+                    String plu_name = "##" + nameList[i] + "##" + nameList[i] + "##" + nameList[i];   //信息文本
+                    if (nameList[i].ToString().Length > 12)
+                    {
+                        dataWord.Close(); fsDataword.Close();
+                        return 410;
+                    }
+                    String plu_str = pluStr + code + plu_barcode + plu_price + defaultFixedPrice + plu2Bar + plu2BarThree + plu2BarFout + plu2BarSix + plu_name;
+
+                    dataWord.WriteLine(plu_str);
                 }
-                String plu_str = pluStr + code + plu_barcode + plu_price + defaultFixedPrice + plu2Bar + plu2BarThree + plu2BarFout + plu2BarSix + plu_name;
 
-                dataWord.WriteLine(plu_str);
+                dataWord.Flush();
+                dataWord.Close(); fsDataword.Close();
             }
-
-            dataWord.Flush();
-            dataWord.Close(); fsDataword.Close();
             #endregion
 
             return dhSendPluDefault();

@@ -114,6 +114,7 @@ namespace CefProject49.Hardware
             }
             catch (Exception ex)
             {
+                serialPort.Close();
                 CefProject49.Common.CommFun.GetInstance().ErrorLog("错误方法displayData:" + ex);
             }
         }
