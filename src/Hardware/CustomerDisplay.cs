@@ -16,7 +16,7 @@ namespace CefProject49.Hardware
             serialPort.PortName = _spPortName;
             serialPort.BaudRate = Convert.ToInt32(_spBaudRate);
             serialPort.StopBits = (StopBits)Enum.Parse(typeof(StopBits), _spStopBits);
-            serialPort.DataBits = Convert.ToInt32(_spDataBits);
+            serialPort.DataBits = _spDataBits;
         }
 
         /// <summary>
@@ -97,16 +97,16 @@ namespace CefProject49.Hardware
                 }
 
                 serialPort.BaseStream.Flush();
-                serialPort.Write('\f'.ToString());
+                serialPort.Write("\f");
                 //选择显示在窗口
-                string dispiayTypeStr = '\x001B'.ToString() + 's'.ToString() + Convert.ToInt32(cdispiayType);
+                string dispiayTypeStr = "\x001Bs" + Convert.ToInt32(cdispiayType);
                 serialPort.Write(dispiayTypeStr);
 
                 //发送主题字符串
                 string priceStr = string.Format("{0:F}", Convert.ToDecimal(price));
                 if (!string.IsNullOrEmpty(priceStr))
                 {
-                    serialPort.Write('\x001B'.ToString() + 'Q'.ToString() + 'A'.ToString() + priceStr + '\r'.ToString());
+                    serialPort.Write("\x001BQA" + priceStr + "\r");
                 }
 
                 //关闭串口
