@@ -162,9 +162,7 @@ namespace CefProject49.Hardware
 
                         if (ATRecSMS.IndexOf("+CMS ERROR") >= 0)
                         {
-                            string[] tmp = new string[100];
-
-                            tmp = ATRecSMS.Split(';');
+                            string[] tmp = ATRecSMS.Split(';');
 
                             if (tmp.Length > 1)
                             {
