@@ -246,7 +246,6 @@ namespace CefProject49.Hardware
                     String plu_name = "##" + nameList[i] + "##" + nameList[i] + "##" + nameList[i];   //信息文本
                     if (nameList[i].ToString().Length > 12)
                     {
-                        dataWord.Close(); fsDataword.Close();
                         return 410;
                     }
                     String plu_str = pluStr + code + plu_barcode + plu_price + defaultFixedPrice + plu2Bar + plu2BarThree + plu2BarFout + plu2BarSix + plu_name;
@@ -255,7 +254,6 @@ namespace CefProject49.Hardware
                 }
 
                 dataWord.Flush();
-                dataWord.Close(); fsDataword.Close();
             }
             #endregion
 
